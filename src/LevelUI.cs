@@ -25,8 +25,8 @@ public class LevelUI : MonoBehaviour {
     public float m_fTargetAlpha = 1f;
 
     void Awake() {
-        // Assumes at least three star images. Stars start hidden, and SetLevelData only turns them
-        // on.
+        // Assumes at least three star images. Stars start hidden, and SetLevelData shows exactly
+        // the level's stars.
         for (int i = 0; i < 3; i++) {
             m_arrayImgStars[i].gameObject.SetActive(false);
         }
@@ -91,9 +91,9 @@ public class LevelUI : MonoBehaviour {
         int nLevel = pPlayerData.Level - GameVariables.nCurrentWorld * 100;
         m_pTxtLevelName.text = "Level " + nLevel;
         m_pTxtBestScore.text = pPlayerData.HightScore.ToString();
-        // Stars must not exceed the number of star images.
-        for (int i = 0; i < pPlayerData.Stars; i++) {
-            m_arrayImgStars[i].gameObject.SetActive(true);
+        // A reused cell hides the stars of the level it showed before.
+        for (int i = 0; i < 3; i++) {
+            m_arrayImgStars[i].gameObject.SetActive(i < pPlayerData.Stars);
         }
 
         // An unlocked level with no stars is marked New. Locked levels are dimmed instead.

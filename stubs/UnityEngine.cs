@@ -267,7 +267,7 @@ namespace UnityEngine {
             m_listTweens.Clear();
         }
 
-        public static void StartTween(IEnumerator pTween) {
+        internal static void StartTween(IEnumerator pTween) {
             m_listTweens.Add(new Routine { m_pRoutine = pTween });
         }
 

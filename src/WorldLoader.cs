@@ -78,10 +78,10 @@ public class WorldLoader : MonoBehaviour {
                 // were placed. The offset must be applied before the tween reads the position.
                 if (i % 2 == 0) {
                     pWorldButton.transform.position = pWorldButton.transform.position + new Vector3(-100f, 0, 0);
-                    m_listWorldUIs[i].GetComponent<WorldUI>().MoveRight();
+                    m_listWorldUIs[i].MoveRight();
                 } else {
                     pWorldButton.transform.position = pWorldButton.transform.position + new Vector3(100f, 0, 0);
-                    m_listWorldUIs[i].GetComponent<WorldUI>().MoveLeft();
+                    m_listWorldUIs[i].MoveLeft();
                 }
 
                 if (!pWorldData.m_bIsUnlocked) {

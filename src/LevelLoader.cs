@@ -68,8 +68,8 @@ public class LevelLoader : MonoBehaviour {
     }
 
     void OnLevelButtonClick(Button pButton) {
-        Player m_pTempPlayer = pButton.GetComponent<LevelUI>().m_pPlayerLevelData;
-        if (m_pTempPlayer.Locked) {
+        Player pPlayer = pButton.GetComponent<LevelUI>().m_pPlayerLevelData;
+        if (pPlayer.Locked) {
             return;
         }
         if (SoundController.Sound != null) {
@@ -79,8 +79,8 @@ public class LevelLoader : MonoBehaviour {
         Time.timeScale = 1;
         PLayerInfo.MODE = 1;
 
-        PLayerInfo.MapPlayer = m_pTempPlayer;
-        if (m_pTempPlayer.Level == 1) {
+        PLayerInfo.MapPlayer = pPlayer;
+        if (pPlayer.Level == 1) {
             Application.LoadLevel("GuiScene");
         } else {
             Application.LoadLevel("PlayScene");

@@ -25,14 +25,14 @@ public class WorldLoader : MonoBehaviour {
     private string m_sPrefixWorldData = "World_";
 
     private const string KEY_DATA = "DATA";
-    private const string KEY_FRISTTIME = "one";
+    private const string KEY_FIRSTTIME = "one";
 
     void Start() {
         // Level progress is seeded only once. The "one" flag stops later launches from overwriting
         // it.
-        if (PlayerPrefs.GetInt(KEY_FRISTTIME, 0) == 0) {
+        if (PlayerPrefs.GetInt(KEY_FIRSTTIME, 0) == 0) {
             PlayerPrefs.SetString(KEY_DATA, DataLoader.sDataDefault);
-            PlayerPrefs.SetInt(KEY_FRISTTIME, 1);
+            PlayerPrefs.SetInt(KEY_FIRSTTIME, 1);
         }
 
         // All three world keys are written together, so one key being present stands for all of
